@@ -35,8 +35,9 @@ public class GameManager : MonoBehaviour
         if (saveSystem != null)
         {
             Debug.Log("Начинаем сохранение...");
-            // SaveGame is expected to load the menu itself, so no scene load follows here.
-            saveSystem.SaveGame(); // переходит в меню внутри
+            // SaveGame only saves and stays in the scene, so the menu is loaded here.
+            saveSystem.SaveGame();
+            SceneManager.LoadScene("Menu");
         }
         else
         {
