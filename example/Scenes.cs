@@ -200,6 +200,8 @@ public class Scenes
         ExitButtonAnimation exitAnimation = exit.gameObject.AddComponent<ExitButtonAnimation>();
         exitAnimation.circlePrefab = SpritePrefab("Circle");
         exitAnimation.spawnPoint = exit.transform;
+        exitAnimation.circleSpeed = 3f;
+        exitAnimation.circleLifetime = 1f;
 
         // Rose, dropdown sample and the flying question
         RoseEffect rose = new GameObject("RoseEffect").AddComponent<RoseEffect>();

@@ -46,6 +46,8 @@ public class ExitButtonAnimation : MonoBehaviour, IPointerEnterHandler, IPointer
             GameObject circle = Instantiate(circlePrefab, spawnPoint.position, Quaternion.identity);
             // CircleMovement is added at run time, so the prefab does not need to include it.
             CircleMovement movement = circle.AddComponent<CircleMovement>();
+            movement.speed = circleSpeed;
+            movement.lifetime = circleLifetime;
             yield return new WaitForSeconds(spawnInterval);
         }
     }

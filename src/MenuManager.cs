@@ -473,6 +473,7 @@ public class MenuManager : MonoBehaviour
     
     void UpdateShopButtonsState()
     {
+        dailyBonusSystem.UpdateSkinButtonsState();
     }
     
     public void LoadSaveGame()

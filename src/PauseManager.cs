@@ -118,8 +118,8 @@ public class PauseManager : MonoBehaviour
     {
         if (audioMixer != null)
         {
-            // This is the level that unmuting restores.
-            lastMasterVolume = volume;
+            // This is the level that unmuting restores; muting's zero does not replace it.
+            if (volume > 0f) lastMasterVolume = volume;
             
             // At 0.01 the formula gives -40 dB. Anything at or below that is forced to -80 dB, the
             // mixer's floor, so zero never reaches Log10.
