@@ -26,6 +26,7 @@ public static class Program
 public static class Game
 {
     private static Scenes scenes;
+    public static UnityEngine.Audio.AudioMixer Mixer => scenes.mixer;
 
     /// <summary>Starts the program afresh, keeping its data in dataPath (the working directory's userdata/ unless given).</summary>
     public static void Start(string dataPath = null)
@@ -148,7 +149,7 @@ public static class Game
         }
         foreach (string parameter in new[] { "MasterVolume", "MusicVolume", "SoundsVolume", "GeneralVolume" })
         {
-            if (scenes.mixer.GetFloat(parameter, out float db)) Console.WriteLine($"  mixer {parameter} = {db:0.0} dB");
+            if (Mixer.GetFloat(parameter, out float db)) Console.WriteLine($"  mixer {parameter} = {db:0.0} dB");
         }
     }
 
