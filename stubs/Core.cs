@@ -24,7 +24,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public override bool Equals(object o) { return o is Object other && this == other; }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name; }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
@@ -280,6 +279,7 @@ namespace UnityEngine
                 sceneBuilders[next]();
             }
             Input.EndFrame();
+            // Objects made during the frame, or by a new scene, start before the host's next input.
             StartPending();
         }
 

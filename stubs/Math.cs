@@ -48,7 +48,6 @@ namespace UnityEngine
         internal float z;
         public static Quaternion identity => new Quaternion();
         public static Quaternion Euler(float x, float y, float z) { return new Quaternion { z = z }; }
-        public Vector3 eulerAngles => new Vector3(0, 0, z);
     }
 
     public struct Color
@@ -90,7 +89,6 @@ namespace UnityEngine
     {
         private static readonly System.Random random = new System.Random();
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
-        public static int Range(int min, int max) { return min >= max ? min : random.Next(min, max); }
 
         public static Vector2 insideUnitCircle
         {

@@ -13,7 +13,7 @@ namespace UnityEngine
         private Transform parentTransform;
         public Vector3 localPosition;
         public Quaternion rotation;
-        public Transform parent { get => parentTransform; set => SetParent(value, true); }
+        public Transform parent => parentTransform;
 
         public Vector3 position
         {

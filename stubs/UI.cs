@@ -36,11 +36,6 @@ namespace UnityEngine.EventSystems
     {
         void OnPointerExit(PointerEventData eventData);
     }
-
-    public interface IPointerClickHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
-    }
 }
 
 namespace UnityEngine.UI
@@ -69,7 +64,7 @@ namespace UnityEngine.UI
         public Image image => GetComponent<Image>();
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         public UnityEvent onClick = new UnityEvent();
 
