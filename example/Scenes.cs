@@ -42,9 +42,9 @@ public class Scenes
         return go;
     }
 
-    static GameObject Panel(string name, Transform parent = null)
+    static GameObject Panel(string name)
     {
-        GameObject panel = Obj(name, parent);
+        GameObject panel = Obj(name, null);
         panel.SetActive(false);
         ((RectTransform)panel.transform).sizeDelta = new Vector2(800, 500);
         panel.AddComponent<Image>();

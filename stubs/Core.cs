@@ -293,7 +293,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in Running().Where(b => !b.started).ToList())
             {
-                if (b.started || b.destroyed) continue;
+                if (b.destroyed) continue;
                 b.started = true;
                 Send(b, "Start");
             }
@@ -306,13 +306,13 @@ namespace UnityEngine
             if (b.enabled && b.gameObject.activeInHierarchy) Send(b, "OnEnable");
         }
 
-        internal static object Send(MonoBehaviour b, string method, params object[] args)
+        internal static void Send(MonoBehaviour b, string method, params object[] args)
         {
             if (!methods.TryGetValue((b.GetType(), method), out MethodInfo m))
                 methods[(b.GetType(), method)] = m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (m == null || m.GetParameters().Length != args.Length) return null;
-            try { return m.Invoke(b, args); }
-            catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); return null; }
+            if (m == null || m.GetParameters().Length != args.Length) return;
+            try { m.Invoke(b, args); }
+            catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); }
         }
 
         private static bool Ready(Coroutine c)
