@@ -30,27 +30,31 @@ public class AchievementsPanelAnimation : MonoBehaviour
 
         tankRect = paradeTank.GetComponent<RectTransform>();
 
-        // Built in slot order so index i of targetPositions always matches achievementSlots[i];
-        // null slots and slots without a RectTransform get Vector2.zero to keep the indices
-        // aligned.
-        targetPositions = new List<Vector2>();
-        foreach (var slot in achievementSlots)
+        // Built once, on the first parade, so a parade cut short by closing the panel does not save
+        // half-moved positions. Built in slot order so index i of targetPositions always matches
+        // achievementSlots[i]; null slots and slots without a RectTransform get Vector2.zero to keep
+        // the indices aligned.
+        if (targetPositions == null)
         {
-            if (slot != null)
+            targetPositions = new List<Vector2>();
+            foreach (var slot in achievementSlots)
             {
-                RectTransform rect = slot.GetComponent<RectTransform>();
-                if (rect != null)
+                if (slot != null)
                 {
-                    targetPositions.Add(rect.anchoredPosition);
+                    RectTransform rect = slot.GetComponent<RectTransform>();
+                    if (rect != null)
+                    {
+                        targetPositions.Add(rect.anchoredPosition);
+                    }
+                    else
+                    {
+                        targetPositions.Add(Vector2.zero);
+                    }
                 }
                 else
                 {
                     targetPositions.Add(Vector2.zero);
                 }
-            }
-            else
-            {
-                targetPositions.Add(Vector2.zero);
             }
         }
 

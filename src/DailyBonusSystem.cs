@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using TMPro;
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine.UI;
 
 public class DailyBonusSystem : MonoBehaviour
@@ -78,9 +79,10 @@ public class DailyBonusSystem : MonoBehaviour
         hasReinforcedArmor = PlayerPrefs.GetInt(REINFORCED_ARMOR_KEY, 0) == 1;
         hasRedButton = PlayerPrefs.GetInt(RED_BUTTON_KEY, 0) == 1;
         string savedBonusTime = PlayerPrefs.GetString(BONUS_TIME_KEY, "");
-        // An empty string means no saved time; the bonus then counts as never claimed.
+        // An empty or unreadable string means no saved time (TryParse leaves MinValue); the bonus
+        // then counts as never claimed.
         if (!string.IsNullOrEmpty(savedBonusTime))
-            lastBonusTime = DateTime.Parse(savedBonusTime);
+            DateTime.TryParse(savedBonusTime, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out lastBonusTime);
         else
             lastBonusTime = DateTime.MinValue;
     }
@@ -90,15 +92,14 @@ public class DailyBonusSystem : MonoBehaviour
         PlayerPrefs.SetInt(MONEY_KEY, currentMoney);
         PlayerPrefs.SetInt(GOLD_KEY, currentGold);
         PlayerPrefs.SetInt(SKIN_KEY, currentSkinIndex);
-        // The time is stored as text in the current culture's format, and LoadData parses it back
-        // with DateTime.Parse.
-        PlayerPrefs.SetString(BONUS_TIME_KEY, lastBonusTime.ToString());
+        // The time is stored in the round-trip format, which reads back the same in any culture.
+        PlayerPrefs.SetString(BONUS_TIME_KEY, lastBonusTime.ToString("o"));
         PlayerPrefs.Save();
         PlayerPrefs.SetInt(DOUBLE_BARREL_KEY, hasDoubleBarrel ? 1 : 0);
         PlayerPrefs.SetInt(IMPROVED_TRACKS_KEY, hasImprovedTracks ? 1 : 0);
         PlayerPrefs.SetInt(REINFORCED_ARMOR_KEY, hasReinforcedArmor ? 1 : 0);
         PlayerPrefs.SetInt(RED_BUTTON_KEY, hasRedButton ? 1 : 0);
-        PlayerPrefs.SetString(BONUS_TIME_KEY, lastBonusTime.ToString());
+        PlayerPrefs.SetString(BONUS_TIME_KEY, lastBonusTime.ToString("o"));
         PlayerPrefs.Save();
     }
 

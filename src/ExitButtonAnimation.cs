@@ -39,6 +39,12 @@ public class ExitButtonAnimation : MonoBehaviour, IPointerEnterHandler, IPointer
         }
     }
 
+    void OnDisable()
+    {
+        // Disabling the object stops the coroutine, so the next hover must be able to start it again.
+        isSpawning = false;
+    }
+
     private System.Collections.IEnumerator SpawnCircles()
     {
         while (isSpawning)

@@ -312,15 +312,15 @@ public class MenuManager : MonoBehaviour
     
     /// <summary>
     /// Slider value is linear 0..1 and converted to decibels: 1 gives 0 dB, 0.5 about -6 dB, 0.1
-    /// gives -20 dB. A value of 0 gives Log10(0) = negative infinity, so the slider minimum should
-    /// stay above 0.
+    /// gives -20 dB. A value of 0 is held at 0.0001, which gives -80 dB, the mixer's floor, so Log10
+    /// never sees it.
     /// </summary>
     public void SetMusicVolume(float volume)
     {
         // Without a mixer the value is not saved either.
         if (audioMixer != null)
         {
-            audioMixer.SetFloat("MusicVolume", Mathf.Log10(volume) * 20);
+            audioMixer.SetFloat("MusicVolume", Mathf.Log10(Mathf.Max(volume, 0.0001f)) * 20);
             PlayerPrefs.SetFloat("MusicVolume", volume);
         }
     }
@@ -329,7 +329,7 @@ public class MenuManager : MonoBehaviour
     {
         if (audioMixer != null)
         {
-            audioMixer.SetFloat("SoundsVolume", Mathf.Log10(volume) * 20);
+            audioMixer.SetFloat("SoundsVolume", Mathf.Log10(Mathf.Max(volume, 0.0001f)) * 20);
             PlayerPrefs.SetFloat("SoundsVolume", volume);
         }
     }

@@ -99,8 +99,9 @@ public class PauseManager : MonoBehaviour
         if (audioMixer != null)
         {
             // The mixer works in decibels, so the linear slider value goes through 20·log10. For
-            // example, 1 becomes 0 dB and 0.5 becomes about -6 dB.
-            audioMixer.SetFloat("MusicVolume", Mathf.Log10(volume) * 20);
+            // example, 1 becomes 0 dB and 0.5 becomes about -6 dB. Zero is held at 0.0001, which
+            // gives -80 dB, the mixer's floor, so Log10 never sees it.
+            audioMixer.SetFloat("MusicVolume", Mathf.Log10(Mathf.Max(volume, 0.0001f)) * 20);
             PlayerPrefs.SetFloat("MusicVolume", volume);
         }
     }
@@ -109,7 +110,7 @@ public class PauseManager : MonoBehaviour
     {
         if (audioMixer != null)
         {
-            audioMixer.SetFloat("SoundsVolume", Mathf.Log10(volume) * 20);
+            audioMixer.SetFloat("SoundsVolume", Mathf.Log10(Mathf.Max(volume, 0.0001f)) * 20);
             PlayerPrefs.SetFloat("SoundsVolume", volume);
         }
     }

@@ -117,6 +117,9 @@ public class GameTests : GameTest
         Assert.Equal(0.1f, Shown("MasterSlider").GetComponent<Slider>().value, 3);
         Play("set PauseMusicSlider 1");
         Assert.Equal(0f, Db("MusicVolume"), 2);
+        Play("set PauseMusicSlider 0", "set PauseSoundsSlider 0");
+        Assert.Equal(-80f, Db("MusicVolume"), 2);
+        Assert.Equal(-80f, Db("SoundsVolume"), 2);
 
         Play("key Escape");
         Assert.Equal(1f, Time.timeScale);

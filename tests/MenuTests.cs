@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,13 +10,18 @@ public class MenuTests : GameTest
     [Fact]
     public void DailyBonusIsClaimedOnceAndTheCountdownOutlivesARestart()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
         Start();
         Play("click ClaimButton");
         Assert.Equal("Купюр: 50", Text("MoneyText"));
         Assert.Null(Shown("ClaimButton"));
         Assert.Matches(@"^23:59:\d\d$", Text("TimerText"));
 
+        // The device's date format changes between the two runs.
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         Restart();
+        CultureInfo.CurrentCulture = culture;
         Assert.False(Game.Run("click ClaimButton"));
         Assert.Equal("Купюр: 50", Text("MoneyText"));
         Assert.NotNull(Shown("TimerText"));
@@ -24,7 +30,7 @@ public class MenuTests : GameTest
     [Fact]
     public void DailyBonusOpensAgainAfter24Hours()
     {
-        PlayerPrefs.SetString("LastBonusTime", DateTime.Now.AddHours(-25).ToString());
+        PlayerPrefs.SetString("LastBonusTime", DateTime.Now.AddHours(-25).ToString("o"));
         Saved("PlayerMoney", 50);
         Start();
         Assert.Null(Shown("TimerText"));
@@ -112,8 +118,9 @@ public class MenuTests : GameTest
     public void VolumeSlidersAreSavedAndRestored()
     {
         Start();
-        Play("click SettingsButton", "set MusicSlider 0.1", "set GeneralDbSlider -30");
+        Play("click SettingsButton", "set MusicSlider 0.1", "set SoundsSlider 0", "set GeneralDbSlider -30");
         Assert.Equal(-20f, Db("MusicVolume"), 2);
+        Assert.Equal(-80f, Db("SoundsVolume"), 2);
         Assert.Equal(-30f, Db("GeneralVolume"), 2);
         Restart();
         Assert.Equal(-20f, Db("MusicVolume"), 2);
@@ -160,6 +167,9 @@ public class MenuTests : GameTest
         Assert.Equal(200f, At("SlotRomantic").x - At("AchievementsPanel").x);
         Play("click CloseAchievementsButton", "click AchievementsButton");
         Assert.Equal(-1000f, At("SlotRomantic").x);
+        // Closed in the middle of the parade and opened again, the slots still come home.
+        Play("wait 2.5", "click CloseAchievementsButton", "click AchievementsButton", "wait 5");
+        Assert.Equal(200f, At("SlotRomantic").x - At("AchievementsPanel").x);
     }
 
     [Fact]
