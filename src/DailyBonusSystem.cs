@@ -4,7 +4,6 @@ using TMPro;
 using System;
 using System.Collections;
 using System.Globalization;
-using UnityEngine.UI;
 
 public class DailyBonusSystem : MonoBehaviour
 {
